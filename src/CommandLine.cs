@@ -178,18 +178,19 @@ namespace QuadeRix
 			}
 			else
 			{
-				MatchOption (optionName, commandLineElements, ref index);
+				MatchOption (optionName, commandLineElements, ref index, commandLineElements [index]);
 			}
 		}
 
 		void MatchShortFormOptions (string[] commandLineElements, ref int index, string optionNames)
 		{
 			// Each letter is matched on its own; a flag in the bundle may consume the next
-			// element, e.g. "-ab value".
+			// element, e.g. "-ab value", so the element is kept for the error message.
+			var commandLineElement = commandLineElements [index];
 			foreach (var optionName in optionNames)
 			{
 				var fullOptionName = string.Format ("-{0}", optionName);
-				MatchOption (fullOptionName, commandLineElements, ref index);
+				MatchOption (fullOptionName, commandLineElements, ref index, commandLineElement);
 			}
 		}
 
@@ -205,7 +206,7 @@ namespace QuadeRix
 			}
 			else
 			{
-				MatchOption (fullOptionName, commandLineElements, ref index);
+				MatchOption (fullOptionName, commandLineElements, ref index, commandLineElements [index]);
 			}
 		}
 
@@ -213,7 +214,7 @@ namespace QuadeRix
 		/// Options are tried in definition order and the first match wins, so overlapping formats
 		/// resolve to the earlier option.
 		/// </summary>
-		void MatchOption (string optionText, string[] commandLineElements, ref int index)
+		void MatchOption (string optionText, string[] commandLineElements, ref int index, string commandLineElement)
 		{
 			foreach (var option in options)
 			{
@@ -225,7 +226,6 @@ namespace QuadeRix
 				}
 			}
 
-			var commandLineElement = commandLineElements [index];
 			throw new CommandLineException (string.Format("Command-line option \"{0}\" not recognised", commandLineElement));
 		}
 

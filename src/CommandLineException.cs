@@ -25,7 +25,7 @@ namespace QuadeRix
 		/// deserialization.
 		/// </summary>
 		protected CommandLineException (SerializationInfo info, StreamingContext context) : base(info,context) { messageExtension = info.GetString ("messageExtension"); }
-		void ISerializable.GetObjectData (SerializationInfo info, StreamingContext context) { info.AddValue("messageExtension", messageExtension); base.GetObjectData(info, context); }
+		public override void GetObjectData (SerializationInfo info, StreamingContext context) { info.AddValue("messageExtension", messageExtension); base.GetObjectData(info, context); }
 
 		#endregion
 	}
