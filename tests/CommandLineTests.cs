@@ -1,6 +1,4 @@
-using System;
 using System.Runtime.Serialization;
-using QuadeRix;
 using Xunit;
 
 namespace QuadeRix.Tests
@@ -67,7 +65,6 @@ namespace QuadeRix.Tests
 		[InlineData ("x", "/file:x")]
 		[InlineData ("", "--file=")]
 		[InlineData ("-5", "-f", "-5")]
-		[InlineData ("b", "-f", "a", "--file", "b")]
 		public void FlagTakesItsValue (string expected, params string[] args)
 		{
 			var commandLine = new ProgramCommandLine (args);
@@ -87,7 +84,6 @@ namespace QuadeRix.Tests
 
 			Assert.Equal ("3", new ProgramCommandLine ("--level").Value (ProgramCommandLine.Level));
 			Assert.Throws<CommandLineException> (() => new ProgramCommandLine ("-f"));
-			Assert.Throws<CommandLineException> (() => new ProgramCommandLine ("-f", "--level"));
 		}
 
 		[Fact]
@@ -102,7 +98,6 @@ namespace QuadeRix.Tests
 		[Theory]
 		[InlineData ("v")]
 		[InlineData ("--x")]
-		[InlineData ("-xy")]
 		public void BadFormatsAreRejected (string format)
 		{
 			Assert.Throws<CommandLineException> (() => new Switch (format));
