@@ -155,21 +155,21 @@ namespace QuadeRix
 
 		void MatchDosFormOption (string[] commandLineElements, ref int index, GroupCollection groups)
 		{
-			var nameText = groups [1].Value;
-			var valueText = groups [2].Value;
+			var offMarker = groups [1].Value;
+			var name = groups [2].Value;
 
 			// DOS options don't distinguish between long and short form options.
 			// However, we need to know whether a format is long or short (see
 			// Option.MakeFormat).  We'll apply a heuristic: one-character options
 			// are short form, everything else is long form.
 			string optionName;
-			// For "/-x" the names are joined into "-" plus "-x", the same text Switch.AddDosFormat
-			// builds for a one-letter off form, and "/-name" becomes "---name" to match its long
-			// off form.
-			if (valueText.Length == 1)
-				optionName = string.Format ("-{0}{1}", nameText, valueText);
+			// For "/-x" the off marker and name are joined into "-" plus "-x", the same text
+			// Switch.AddDosFormat builds for a one-letter off form, and "/-name" becomes "---name"
+			// to match its long off form.
+			if (name.Length == 1)
+				optionName = string.Format ("-{0}{1}", offMarker, name);
 			else
-				optionName = string.Format ("--{0}{1}", nameText, valueText);
+				optionName = string.Format ("--{0}{1}", offMarker, name);
 
 			if (groups [3].Value.Length > 0)
 			{
