@@ -18,15 +18,13 @@ namespace QuadeRix
 
 		protected CommandLine (string[] commandLineElements, params IOption[] options)
 		{
-			var numberOfCommandLineElements = commandLineElements.Length;
-			arguments = new List<string> (numberOfCommandLineElements);
+			arguments = new List<string> (commandLineElements.Length);
 			// Validation runs before any parsing, so a bad option definition fails even when no
 			// arguments are given.
 			Validate (options);
 
 			this.options = new List<IOption> (options);
-			var count = this.options.Count;
-			optionValues = new Dictionary<IOption,object> (count);
+			optionValues = new Dictionary<IOption,object> (this.options.Count);
 
 			Parse (commandLineElements);
 		}
